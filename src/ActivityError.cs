@@ -1,0 +1,8 @@
+namespace ETHotfix
+{
+    public static class ActivityError
+    {
+        public const string Activity_Over = "Activity_Over";
+        public const string Activity_Bonused = "Activity_Bonused";
+    }
+}

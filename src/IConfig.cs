@@ -1,0 +1,7 @@
+namespace ETModel
+{
+    public interface IConfig
+    {
+        int Id { get; }
+    }
+}

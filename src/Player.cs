@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Newtonsoft.Json;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 玩家。存档就是它的JSON
+    /// </summary>
+    public class Player
+    {
+        public long Guid { get; set; }
+
+        public Role Role { get; set; } = new Role();
+
+        public List<Unit> Units { get; set; } = new List<Unit>();
+
+        public Dictionary<TeamType, Team> Teams { get; set; } = new Dictionary<TeamType, Team>();
+
+        public Player()
+        {
+            this.Role.Player = this;
+        }
+
+        public static Player Load(string json)
+        {
+            return JsonConvert.DeserializeObject<Player>(json);
+        }
+
+        public string Save()
+        {
+            return JsonConvert.SerializeObject(this, Formatting.Indented);
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            this.Role.Player = this;
+            foreach (Team team in this.Teams.Values)
+            {
+                team.Player = this;
+            }
+        }
+
+        public Unit GetUnit(long id)
+        {
+            return this.Units.Find(unit => unit.Id == id);
+        }
+
+        public Team GetTeam(TeamType type)
+        {
+            return this.Teams.TryGetValue(type, out Team team) ? team : null;
+        }
+
+        public int GetItemNum(int itemId)
+        {
+            return this.Role.GetItemNum(itemId);
+        }
+
+        public void CostItem(int itemId, int num, string reason)
+        {
+            this.Role.CostItem(itemId, num, reason);
+        }
+
+        public bool CheckDiamond(int num)
+        {
+            return this.Role.CheckDiamond(num);
+        }
+
+        public void UseDiamond(int num, string reason)
+        {
+            this.Role.UseDiamond(num, reason);
+        }
+
+        public void GiveBonus(int classId, int amount, string reason, int param1, int param2)
+        {
+            this.Role.GiveBonus(classId, amount, reason);
+        }
+    }
+}

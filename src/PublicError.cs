@@ -1,0 +1,7 @@
+namespace ETHotfix
+{
+    public static class PublicError
+    {
+        public const string Data_Error = "Data_Error";
+    }
+}

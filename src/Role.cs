@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 玩家的角色：背包和钻石
+    /// </summary>
+    public class Role
+    {
+        [JsonIgnore]
+        public Player Player { get; set; }
+
+        [JsonIgnore]
+        public long Guid => this.Player.Guid;
+
+        public int Diamond { get; set; }
+
+        public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
+
+        /// <summary>
+        /// 上次导出后发的奖励
+        /// </summary>
+        private readonly List<BonusInfo> unexported = new List<BonusInfo>();
+
+        public int GetItemNum(int itemId)
+        {
+            return this.Items.TryGetValue(itemId, out int num) ? num : 0;
+        }
+
+        public void CostItem(int itemId, int num, string reason, bool notify = false)
+        {
+            this.Items[itemId] = this.GetItemNum(itemId) - num;
+        }
+
+        public void Cost(int itemId, int num, string reason)
+        {
+            this.CostItem(itemId, num, reason);
+        }
+
+        public void Cost(int[] items, int[] nums, string reason)
+        {
+            for (int i = 0; i < items.Length; i++)
+            {
+                this.CostItem(items[i], nums[i], reason);
+            }
+        }
+
+        public bool CheckDiamond(int num)
+        {
+            return this.Diamond >= num;
+        }
+
+        public void UseDiamond(int num, string reason)
+        {
+            this.Diamond -= num;
+        }
+
+        public void GiveBonus(int classId, int amount, string reason)
+        {
+            this.Items[classId] = this.GetItemNum(classId) + amount;
+            this.unexported.Add(new BonusInfo(classId, amount));
+        }
+
+        public void GiveBonus(BonusInfo info, string reason)
+        {
+            this.GiveBonus(info.ClassId, info.Amount, reason);
+        }
+
+        public void GiveBonus(List<BonusInfo> infos, string reason)
+        {
+            foreach (BonusInfo info in infos)
+            {
+                this.GiveBonus(info, reason);
+            }
+        }
+
+        /// <summary>
+        /// 导出上次导出后发的奖励给客户端：物品id => 数量
+        /// </summary>
+        public DData ExportBonus()
+        {
+            DData bonus = new DData();
+            foreach (BonusInfo info in this.unexported)
+            {
+                bonus.AddInt(info.ClassId.ToString(), info.Amount);
+            }
+            this.unexported.Clear();
+            return bonus;
+        }
+    }
+}
