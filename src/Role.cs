@@ -19,9 +19,34 @@ namespace ETModel
         public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
 
         /// <summary>
+        /// 活动id => 活动数据
+        /// </summary>
+        [JsonProperty(ItemTypeNameHandling = TypeNameHandling.Auto)]
+        public Dictionary<int, Theme> Themes { get; set; } = new Dictionary<int, Theme>();
+
+        /// <summary>
         /// 上次导出后发的奖励
         /// </summary>
         private readonly List<BonusInfo> unexported = new List<BonusInfo>();
+
+        /// <summary>
+        /// 取活动数据，第一次取时按活动配置新建；没有这个活动或类型不对时为null
+        /// </summary>
+        public T GetTheme<T>(int id) where T : Theme, new()
+        {
+            if (!this.Themes.TryGetValue(id, out Theme theme))
+            {
+                ThemesConfig config = ThemesConfigCategory.Instance.Get(id);
+                if (config == null || config.Type != typeof(T).Name)
+                {
+                    return null;
+                }
+                theme = new T { ID = id, StartTime = config.StartTime };
+                this.Themes[id] = theme;
+            }
+            theme.Role = this;
+            return theme as T;
+        }
 
         public int GetItemNum(int itemId)
         {
