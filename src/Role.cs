@@ -113,5 +113,12 @@ namespace ETModel
             this.unexported.Clear();
             return bonus;
         }
+
+        public List<Mail> Mails { get; set; } = new List<Mail>();
+
+        /// <summary>
+        /// 邮件有变化时加一，客户端据此刷新
+        /// </summary>
+        public int MailVersion { get; set; }
     }
 }
