@@ -1,59 +1,29 @@
 // Stand-in for the ET framework's ETTask<T> (outside code that no registry serves):
 // an awaitable task with a result, with the builder that `async ETTask<T>` methods need.
-using System;
 using System.Runtime.CompilerServices;
-using System.Runtime.ExceptionServices;
 
 namespace ETModel
 {
     [AsyncMethodBuilder(typeof(ETAsyncTaskMethodBuilder<>))]
-    public class ETTask<T> : ICriticalNotifyCompletion
+    public class ETTask<T> : ETTask
     {
-        private Action continuation;
-        private ExceptionDispatchInfo exception;
         private T result;
 
-        public bool IsCompleted { get; private set; }
-
-        public ETTask<T> GetAwaiter()
+        public new ETTask<T> GetAwaiter()
         {
             return this;
         }
 
-        public T GetResult()
+        public new T GetResult()
         {
-            this.exception?.Throw();
+            base.GetResult();
             return this.result;
         }
 
         public void SetResult(T value)
         {
             this.result = value;
-            this.IsCompleted = true;
-            Action action = this.continuation;
-            this.continuation = null;
-            action?.Invoke();
-        }
-
-        public void SetException(Exception e)
-        {
-            this.exception = ExceptionDispatchInfo.Capture(e);
-            this.SetResult(default);
-        }
-
-        public void OnCompleted(Action action)
-        {
-            if (this.IsCompleted)
-            {
-                action();
-                return;
-            }
-            this.continuation += action;
-        }
-
-        public void UnsafeOnCompleted(Action action)
-        {
-            this.OnCompleted(action);
+            base.SetResult();
         }
 
         public static ETTask<T> FromResult(T value)
