@@ -1,0 +1,6 @@
+namespace ETModel
+{
+    public class MarketExchangeConfigCategory : ConfigCategory<MarketExchangeConfigCategory, MarketExchangeConfig>
+    {
+    }
+}
