@@ -76,5 +76,47 @@ namespace ETModel
         {
             this.Role.GiveBonus(classId, amount, reason);
         }
+
+        /// <summary>
+        /// 进行中的战斗，按战斗类型
+        /// </summary>
+        public Dictionary<BattleType, PlayerBattle> Battles { get; set; } = new Dictionary<BattleType, PlayerBattle>();
+
+        public void AddBattle(BattleType type, long seed, TeamType team, bool keepTeam, DData db)
+        {
+            this.Battles[type] = new PlayerBattle { Seed = seed, Team = team, KeepTeam = keepTeam, Db = db };
+        }
+
+        public PlayerBattle GetBattle(BattleType type)
+        {
+            return this.Battles.TryGetValue(type, out PlayerBattle battle) ? battle : null;
+        }
+
+        /// <summary>
+        /// 进行中战斗的种子，没有时为0
+        /// </summary>
+        public long GetBattleSeed(BattleType type)
+        {
+            return this.GetBattle(type)?.Seed ?? 0;
+        }
+
+        public DData GetBattleDb(BattleType type)
+        {
+            return this.GetBattle(type)?.Db;
+        }
+
+        public void RemoveBattle(BattleType type)
+        {
+            this.Battles.Remove(type);
+        }
+
+        /// <summary>
+        /// 要回传校验的出战阵容，没有时为null
+        /// </summary>
+        public Team GetBattleTeam(BattleType type)
+        {
+            PlayerBattle battle = this.GetBattle(type);
+            return battle != null && battle.KeepTeam ? this.GetTeam(battle.Team) : null;
+        }
     }
 }

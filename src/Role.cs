@@ -113,5 +113,38 @@ namespace ETModel
             this.unexported.Clear();
             return bonus;
         }
+
+        /// <summary>
+        /// 回归活动的主活动，没有时为null
+        /// </summary>
+        public Theme GetThemeWelcomeBackMain()
+        {
+            foreach (ThemesConfig config in ThemesConfigCategory.Instance.GetAll())
+            {
+                if (config.Type == nameof(ThemeWelcomeBack))
+                {
+                    return this.GetTheme<ThemeWelcomeBack>(config.Id);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 今天的记录：记录类型 => 数量
+        /// </summary>
+        public Dictionary<int, int> DailyRecords { get; set; } = new Dictionary<int, int>();
+
+        public long RecordDay { get; set; }
+
+        public void AddDailyRecord(int recordType, int add)
+        {
+            long day = DateMgr.Game.GetDayStartTime();
+            if (this.RecordDay != day)
+            {
+                this.RecordDay = day;
+                this.DailyRecords.Clear();
+            }
+            this.DailyRecords[recordType] = this.DailyRecords.GetValue(recordType) + add;
+        }
     }
 }

@@ -1,0 +1,28 @@
+namespace ETModel
+{
+    /// <summary>
+    /// 回归活动：StartupTime是玩家回归那天的0点，由登录流程写入
+    /// </summary>
+    public class ThemeWelcomeBack : Theme
+    {
+        public long StartupTime { get; set; }
+
+        public bool IsInStartupState()
+        {
+            return this.StartupTime > 0 && this.IsOpening();
+        }
+
+        public WelcomeBackConfigCategory GetCategory()
+        {
+            return WelcomeBackConfigCategory.Instance;
+        }
+
+        /// <summary>
+        /// 今天是回归第几天
+        /// </summary>
+        public int GetDay()
+        {
+            return (int)((DateMgr.Game.GetDayStartTime() - this.StartupTime) / DateMgr.DayTime) + 1;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ETModel
+{
+    public class VoidClashBossConfigCategory : ConfigCategory<VoidClashBossConfigCategory, VoidClashBossConfig>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ETModel
+{
+    public class VoidClashShopConfigCategory : ConfigCategory<VoidClashShopConfigCategory, VoidClashShopConfig>
+    {
+    }
+}

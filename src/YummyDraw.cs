@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+
+namespace ETModel
+{
+    /// <summary>
+    /// 美食大冒险：4面骰子不放回地掷（4面都掷过后重置），在棋盘上前进；走完一圈升一层
+    /// </summary>
+    public class YummyDraw : Theme
+    {
+        public int Level { get; set; } = 1;
+
+        /// <summary>
+        /// 棋盘上的位置，0是起点
+        /// </summary>
+        public int ProgValue2 { get; set; }
+
+        public HashSet<int> Diced { get; set; } = new HashSet<int>();
+
+        public HashSet<int> TileBonused { get; set; } = new HashSet<int>();
+
+        public bool IsDiced(int face)
+        {
+            return this.Diced.Contains(face);
+        }
+
+        public void SetDiced(int face, bool value)
+        {
+            if (value)
+            {
+                this.Diced.Add(face);
+            }
+            else
+            {
+                this.Diced.Remove(face);
+            }
+        }
+
+        public bool IsAllDiced()
+        {
+            return this.Diced.Count >= 4;
+        }
+
+        public void ResetDiced()
+        {
+            this.Diced.Clear();
+        }
+
+        public void SetTileBonused(int cellNo, bool value)
+        {
+            if (value)
+            {
+                this.TileBonused.Add(cellNo);
+            }
+            else
+            {
+                this.TileBonused.Remove(cellNo);
+            }
+        }
+
+        public void ReseTileBonused(int cellCount)
+        {
+            for (int no = 1; no <= cellCount; no++)
+            {
+                this.TileBonused.Remove(no);
+            }
+        }
+    }
+}
