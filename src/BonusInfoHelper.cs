@@ -4,9 +4,7 @@ namespace ETModel
 {
     public static class BonusInfoHelper
     {
-        /// <summary>
-        /// 配置里的物品和数量两列转成奖励
-        /// </summary>
+        // 配置里的物品和数量两列转成奖励
         public static List<BonusInfo> Create(int[] items, int[] nums)
         {
             List<BonusInfo> infos = new List<BonusInfo>();

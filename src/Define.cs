@@ -2,9 +2,7 @@ namespace ETModel
 {
     public static class Define
     {
-        /// <summary>
-        /// 战斗结算时回传阵容给客户端校验
-        /// </summary>
+        // 战斗结算时回传阵容给客户端校验
         public const bool CheckTeam = true;
     }
 }

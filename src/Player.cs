@@ -77,9 +77,7 @@ namespace ETModel
             this.Role.GiveBonus(classId, amount, reason);
         }
 
-        /// <summary>
-        /// 进行中的战斗，按战斗类型
-        /// </summary>
+        // 进行中的战斗，按战斗类型
         public Dictionary<BattleType, PlayerBattle> Battles { get; set; } = new Dictionary<BattleType, PlayerBattle>();
 
         public void AddBattle(BattleType type, long seed, TeamType team, bool keepTeam, DData db)
@@ -92,9 +90,7 @@ namespace ETModel
             return this.Battles.TryGetValue(type, out PlayerBattle battle) ? battle : null;
         }
 
-        /// <summary>
-        /// 进行中战斗的种子，没有时为0
-        /// </summary>
+        // 进行中战斗的种子，没有时为0
         public long GetBattleSeed(BattleType type)
         {
             return this.GetBattle(type)?.Seed ?? 0;
@@ -110,9 +106,7 @@ namespace ETModel
             this.Battles.Remove(type);
         }
 
-        /// <summary>
-        /// 要回传校验的出战阵容，没有时为null
-        /// </summary>
+        // 要回传校验的出战阵容，没有时为null
         public Team GetBattleTeam(BattleType type)
         {
             PlayerBattle battle = this.GetBattle(type);

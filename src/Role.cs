@@ -114,9 +114,7 @@ namespace ETModel
             return bonus;
         }
 
-        /// <summary>
-        /// 回归活动的主活动，没有时为null
-        /// </summary>
+        // 回归活动的主活动，没有时为null
         public Theme GetThemeWelcomeBackMain()
         {
             foreach (ThemesConfig config in ThemesConfigCategory.Instance.GetAll())
@@ -129,9 +127,7 @@ namespace ETModel
             return null;
         }
 
-        /// <summary>
-        /// 今天的记录：记录类型 => 数量
-        /// </summary>
+        // 今天的记录：记录类型 => 数量
         public Dictionary<int, int> DailyRecords { get; set; } = new Dictionary<int, int>();
 
         public long RecordDay { get; set; }

@@ -3,14 +3,10 @@ using System;
 
 namespace ETHotfix
 {
-    /// <summary>
-    /// 活动命令的校验、排行和魔渊鏖战结算
-    /// </summary>
+    // 活动命令的校验、排行和魔渊鏖战结算
     public static partial class ThemeComponentSystem
     {
-        /// <summary>
-        /// 活动排行榜的类型，榜按活动id和开始时间分
-        /// </summary>
+        // 活动排行榜的类型，榜按活动id和开始时间分
         private const int RankType_Theme = 1997;
 
         private static string CheckValentineQuestionVerify(ThemeComponent self, Role role, ValentineQuestion theme, int questionIndex)
@@ -101,9 +97,7 @@ namespace ETHotfix
             Api.Rank.Insert(RankType_Theme, theme.ID, role.Guid, theme.StartTime, value);
         }
 
-        /// <summary>
-        /// 活动在服务器上的状态，不是排行活动时为null
-        /// </summary>
+        // 活动在服务器上的状态，不是排行活动时为null
         public static ThemeRankHandler GetRankHandler(this ThemeComponent self, int themeId)
         {
             ThemesConfig config = ThemesConfigCategory.Instance.Get(themeId);
@@ -114,9 +108,7 @@ namespace ETHotfix
             return null;
         }
 
-        /// <summary>
-        /// 魔渊鏖战结算：赢了基地升1级；输了首领位失败次数加1、推荐等级降低。返回本场积分、总积分和连胜
-        /// </summary>
+        // 魔渊鏖战结算：赢了基地升1级；输了首领位失败次数加1、推荐等级降低。返回本场积分、总积分和连胜
         public static async ETTask<(int ns, int s, int w)> VoidClashBattleOver(this ThemeComponent self, bool isWin, Role role, VoidClashBattle theme,
             int baseIndex, long rankDate, int themeId, DData logDb, int bossIndex)
         {

@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 情人节答题题库：Answer是正确选项的值(1-4)
-    /// </summary>
+    // 情人节答题题库：Answer是正确选项的值(1-4)
     public class ThemeQuestionPoolConfig : IConfig
     {
         public int Id { get; set; }

@@ -14,9 +14,7 @@ namespace ETModel
             return this.GetAll().FindAll(config => config.Theme == themeId).ConvertAll(config => config.Id);
         }
 
-        /// <summary>
-        /// 一轮最多答几题
-        /// </summary>
+        // 一轮最多答几题
         public int GetMaxIndex(int themeId)
         {
             return this.GetAll().FindAll(config => config.Theme == themeId).Count;

@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 服务器上一个排行活动的状态，按活动配置和时间算
-    /// </summary>
+    // 服务器上一个排行活动的状态，按活动配置和时间算
     public class ThemeRankHandler
     {
         public ThemesConfig Config { get; }
@@ -14,9 +12,7 @@ namespace ETModel
 
         public string Name => this.Config.Name;
 
-        /// <summary>
-        /// 排行榜的期号：活动开始时间
-        /// </summary>
+        // 排行榜的期号：活动开始时间
         public long RankDate => this.Config.StartTime;
 
         public virtual int Stage => 1;

@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 回归活动：StartupTime是玩家回归那天的0点，由登录流程写入
-    /// </summary>
+    // 回归活动：StartupTime是玩家回归那天的0点，由登录流程写入
     public class ThemeWelcomeBack : Theme
     {
         public long StartupTime { get; set; }
@@ -17,9 +15,7 @@ namespace ETModel
             return WelcomeBackConfigCategory.Instance;
         }
 
-        /// <summary>
-        /// 今天是回归第几天
-        /// </summary>
+        // 今天是回归第几天
         public int GetDay()
         {
             return (int)((DateMgr.Game.GetDayStartTime() - this.StartupTime) / DateMgr.DayTime) + 1;

@@ -2,14 +2,10 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 回归每日登录奖：回归后每个登录过的日子一份
-    /// </summary>
+    // 回归每日登录奖：回归后每个登录过的日子一份
     public class ThemeWelcomeBackDaily : ThemeWelcomeBack
     {
-        /// <summary>
-        /// 登录过的回归天数（第几天），由登录流程写入
-        /// </summary>
+        // 登录过的回归天数（第几天），由登录流程写入
         public List<int> LogInDays { get; set; } = new List<int>();
 
         public List<BonusInfo> GetWelcomeBackDailyBonusOneDay()
@@ -19,9 +15,7 @@ namespace ETModel
 
         public static class LogInFlag
         {
-            /// <summary>
-            /// 回归第day天是否登录过，今天在线就算
-            /// </summary>
+            // 回归第day天是否登录过，今天在线就算
             public static bool Check(ThemeWelcomeBackDaily theme, int day)
             {
                 return theme.IsInStartupState() && (day == theme.GetDay() || theme.LogInDays.Contains(day));

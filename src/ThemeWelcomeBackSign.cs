@@ -2,9 +2,7 @@ using ETHotfix;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 回归签到：回归第n天起可领第n天的奖
-    /// </summary>
+    // 回归签到：回归第n天起可领第n天的奖
     public class ThemeWelcomeBackSign : ThemeWelcomeBack
     {
         public string CheckSignReward(int day)

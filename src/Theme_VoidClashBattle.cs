@@ -2,9 +2,7 @@ using System;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战：活动期均分为三个战斗阶段和结束阶段
-    /// </summary>
+    // 魔渊鏖战：活动期均分为三个战斗阶段和结束阶段
     public class Theme_VoidClashBattle : ThemeRankHandler
     {
         public Theme_VoidClashBattle(ThemesConfig config) : base(config)

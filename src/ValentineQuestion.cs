@@ -2,21 +2,15 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 情人节答题：每轮按题库乱序出题，每题4个乱序选项，限时10秒；结算按分数发活动道具
-    /// </summary>
+    // 情人节答题：每轮按题库乱序出题，每题4个乱序选项，限时10秒；结算按分数发活动道具
     public class ValentineQuestion : Theme
     {
-        /// <summary>
-        /// 免费轮数，另加购买的次数
-        /// </summary>
+        // 免费轮数，另加购买的次数
         public const int FreeTimes = 1;
 
         public bool Running { get; set; }
 
-        /// <summary>
-        /// 当前题号，从1起
-        /// </summary>
+        // 当前题号，从1起
         public int QuestionIndex { get; set; }
 
         public int FinishIndex { get; set; }
@@ -35,9 +29,7 @@ namespace ETModel
 
         public int BuyTimes { get; set; }
 
-        /// <summary>
-        /// 开始新一轮，没有次数时false
-        /// </summary>
+        // 开始新一轮，没有次数时false
         public bool TryStart()
         {
             if (this.JoinTimes >= FreeTimes + this.BuyTimes)
@@ -70,17 +62,13 @@ namespace ETModel
             return qIdx <= this.FinishIndex;
         }
 
-        /// <summary>
-        /// 第pos个(1-4)位置上的选项值，没有时为0
-        /// </summary>
+        // 第pos个(1-4)位置上的选项值，没有时为0
         public int GetRandomList(int pos)
         {
             return pos >= 1 && pos <= this.RandomList.Count ? this.RandomList[pos - 1] : 0;
         }
 
-        /// <summary>
-        /// 还有下一题时打乱选项并开始计时
-        /// </summary>
+        // 还有下一题时打乱选项并开始计时
         public bool TryContinue(int qIdx, int maxIdx)
         {
             if (qIdx >= maxIdx)
@@ -92,9 +80,7 @@ namespace ETModel
             return true;
         }
 
-        /// <summary>
-        /// 结算本轮：按分数发活动道具
-        /// </summary>
+        // 结算本轮：按分数发活动道具
         public bool TryBalance()
         {
             if (!this.Running)

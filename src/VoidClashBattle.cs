@@ -3,9 +3,7 @@ using ETHotfix;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战：三个基地各有等级(x100，从1级起)和积分；每阶段三个首领，共9个首领位
-    /// </summary>
+    // 魔渊鏖战：三个基地各有等级(x100，从1级起)和积分；每阶段三个首领，共9个首领位
     public class VoidClashBattle : Theme
     {
         public const int BaseIndex_Chisel = 1;
@@ -24,21 +22,15 @@ namespace ETModel
 
         public int MaxLevel { get; set; }
 
-        /// <summary>
-        /// 连胜次数
-        /// </summary>
+        // 连胜次数
         public int WinStreak { get; set; }
 
-        /// <summary>
-        /// 首领位的推荐等级（失败后降低）、未降低前的推荐等级和失败次数
-        /// </summary>
+        // 首领位的推荐等级（失败后降低）、未降低前的推荐等级和失败次数
         public int[] Recommend { get; set; } = new int[9];
         public int[] RecommendEx { get; set; } = new int[9];
         public int[] Failure { get; set; } = new int[9];
 
-        /// <summary>
-        /// 商品编号 => 已买次数
-        /// </summary>
+        // 商品编号 => 已买次数
         public Dictionary<int, int> ShopProgress { get; set; } = new Dictionary<int, int>();
 
         public VoidClashShopConfigCategory GetCategory()
@@ -51,9 +43,7 @@ namespace ETModel
             return VoidClashTaskConfigCategory.Instance;
         }
 
-        /// <summary>
-        /// 基地要打的首领等级和基地积分
-        /// </summary>
+        // 基地要打的首领等级和基地积分
         public (int index, int score) GetVoidClashNewLevel(int baseIndex)
         {
             switch (baseIndex)
@@ -128,9 +118,7 @@ namespace ETModel
             this.SetBonused(taskNo, value);
         }
 
-        /// <summary>
-        /// 108：最高总积分；109：最高的三个基地等级和(x100)
-        /// </summary>
+        // 108：最高总积分；109：最高的三个基地等级和(x100)
         public int GetTaskProgValue(int taskId)
         {
             switch (taskId)

@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战阶段：1-3是战斗阶段，之后结束
-    /// </summary>
+    // 魔渊鏖战阶段：1-3是战斗阶段，之后结束
     public static class VoidClashBattleState
     {
         public const int Over = 4;

@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战首领：Id是关卡(chapter)，Power是1级战力，n级为n倍
-    /// </summary>
+    // 魔渊鏖战首领：Id是关卡(chapter)，Power是1级战力，n级为n倍
     public class VoidClashBossConfig : IConfig
     {
         public int Id { get; set; }

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战商店：BuyLimet为1时是排名商品，活动结束后排名在前Rank名可买；Limit为限购次数，0不限
-    /// </summary>
+    // 魔渊鏖战商店：BuyLimet为1时是排名商品，活动结束后排名在前Rank名可买；Limit为限购次数，0不限
     public class VoidClashShopConfig : IConfig
     {
         public int Id { get; set; }

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 魔渊鏖战任务：TaskId 108 关卡积分达到Cond，109 三个基地共提升Cond级
-    /// </summary>
+    // 魔渊鏖战任务：TaskId 108 关卡积分达到Cond，109 三个基地共提升Cond级
     public class VoidClashTaskConfig : IConfig
     {
         public int Id { get; set; }

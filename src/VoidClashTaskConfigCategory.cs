@@ -4,9 +4,7 @@ namespace ETModel
 {
     public class VoidClashTaskConfigCategory : ConfigCategory<VoidClashTaskConfigCategory, VoidClashTaskConfig>
     {
-        /// <summary>
-        /// 同组的任务，没有时为null
-        /// </summary>
+        // 同组的任务，没有时为null
         public List<VoidClashTaskConfig> GetTasks(int group)
         {
             List<VoidClashTaskConfig> tasks = this.GetAll().FindAll(config => config.Group == group);

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 回归活动奖励：Type 1首登礼，2第Day天签到奖，3每日登录奖
-    /// </summary>
+    // 回归活动奖励：Type 1首登礼，2第Day天签到奖，3每日登录奖
     public class WelcomeBackConfig : IConfig
     {
         public int Id { get; set; }

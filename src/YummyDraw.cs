@@ -2,16 +2,12 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 美食大冒险：4面骰子不放回地掷（4面都掷过后重置），在棋盘上前进；走完一圈升一层
-    /// </summary>
+    // 美食大冒险：4面骰子不放回地掷（4面都掷过后重置），在棋盘上前进；走完一圈升一层
     public class YummyDraw : Theme
     {
         public int Level { get; set; } = 1;
 
-        /// <summary>
-        /// 棋盘上的位置，0是起点
-        /// </summary>
+        // 棋盘上的位置，0是起点
         public int ProgValue2 { get; set; }
 
         public HashSet<int> Diced { get; set; } = new HashSet<int>();
@@ -25,14 +21,7 @@ namespace ETModel
 
         public void SetDiced(int face, bool value)
         {
-            if (value)
-            {
-                this.Diced.Add(face);
-            }
-            else
-            {
-                this.Diced.Remove(face);
-            }
+            _ = value ? this.Diced.Add(face) : this.Diced.Remove(face);
         }
 
         public bool IsAllDiced()
@@ -47,14 +36,7 @@ namespace ETModel
 
         public void SetTileBonused(int cellNo, bool value)
         {
-            if (value)
-            {
-                this.TileBonused.Add(cellNo);
-            }
-            else
-            {
-                this.TileBonused.Remove(cellNo);
-            }
+            _ = value ? this.TileBonused.Add(cellNo) : this.TileBonused.Remove(cellNo);
         }
 
         public void ReseTileBonused(int cellCount)

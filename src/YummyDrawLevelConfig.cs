@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    /// <summary>
-    /// 美食大冒险每层：每骰必得Item1/Item2，食物格按FoodProps权重出食物，数量在[FoodLower, FoodUpper]；Items/Nums是层奖励
-    /// </summary>
+    // 美食大冒险每层：每骰必得Item1/Item2，食物格按FoodProps权重出食物，数量在[FoodLower, FoodUpper]；Items/Nums是层奖励
     public class YummyDrawLevelConfig : IConfig
     {
         public int Id { get; set; }

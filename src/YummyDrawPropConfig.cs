@@ -1,9 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 美食大冒险棋盘格：No是格子序号(1起)，Weight是骰到它的权重。
-    /// Type 0固定奖励，1按层数取奖励（路过也发），2随机食物，3层奖励
-    /// </summary>
+    // 美食大冒险棋盘格：No是格子序号(1起)，Weight是骰到它的权重。
     public class YummyDrawPropConfig : IConfig
     {
         public int Id { get; set; }

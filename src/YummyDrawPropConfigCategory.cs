@@ -4,9 +4,7 @@ namespace ETModel
 {
     public class YummyDrawPropConfigCategory : ConfigCategory<YummyDrawPropConfigCategory, YummyDrawPropConfig>
     {
-        /// <summary>
-        /// 活动的棋盘：格子序号 => 格子
-        /// </summary>
+        // 活动的棋盘：格子序号 => 格子
         public Dictionary<int, YummyDrawPropConfig> GetConfigs(int themeId)
         {
             Dictionary<int, YummyDrawPropConfig> configs = new Dictionary<int, YummyDrawPropConfig>();

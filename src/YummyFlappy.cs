@@ -1,8 +1,6 @@
 namespace ETModel
 {
-    /// <summary>
-    /// 美食飞飞：每天限玩DailyTimes次，每局一个种子
-    /// </summary>
+    // 美食飞飞：每天限玩DailyTimes次，每局一个种子
     public class YummyFlappy : Theme
     {
         public const int DailyTimes = 3;
@@ -11,9 +9,7 @@ namespace ETModel
 
         public long Seed { get; set; }
 
-        /// <summary>
-        /// JoinTimes所属的日子
-        /// </summary>
+        // JoinTimes所属的日子
         public long Day { get; set; }
 
         public void RefreshDay()

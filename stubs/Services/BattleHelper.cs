@@ -7,9 +7,7 @@ namespace ETHotfix
 {
     public static class BattleHelper
     {
-        /// <summary>
-        /// 直接出结果：成功时返回null并把战斗记录填进response
-        /// </summary>
+        // 直接出结果：成功时返回null并把战斗记录填进response
         public static ETTask<DData> StartJumpBattle(BattleType type, Player player, DData args, DData response)
         {
             DData log = Fight(type, player, args);
@@ -25,9 +23,7 @@ namespace ETHotfix
             return ETTask<DData>.FromResult(null);
         }
 
-        /// <summary>
-        /// 客户端打完上报的战斗，按同样的规则复算出记录
-        /// </summary>
+        // 客户端打完上报的战斗，按同样的规则复算出记录
         public static ETTask<DData> QueryBattle(BattleType type, Player player, DData args)
         {
             return ETTask<DData>.FromResult(Fight(type, player, args));

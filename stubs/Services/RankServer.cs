@@ -20,9 +20,7 @@ namespace ETHotfix
             rank[guid] = score;
         }
 
-        /// <summary>
-        /// 名次，从1起；不在榜上为0
-        /// </summary>
+        // 名次，从1起；不在榜上为0
         public ETTask<int> QueryIndexAsync(int rankType, int themeId, long guid, long startTime)
         {
             int index = 0;
