@@ -120,5 +120,34 @@ namespace ETModel
         /// 邮件有变化时加一，客户端据此刷新
         /// </summary>
         public int MailVersion { get; set; }
+
+        // 回归活动的主活动，没有时为null
+        public Theme GetThemeWelcomeBackMain()
+        {
+            foreach (ThemesConfig config in ThemesConfigCategory.Instance.GetAll())
+            {
+                if (config.Type == nameof(ThemeWelcomeBack))
+                {
+                    return this.GetTheme<ThemeWelcomeBack>(config.Id);
+                }
+            }
+            return null;
+        }
+
+        // 今天的记录：记录类型 => 数量
+        public Dictionary<int, int> DailyRecords { get; set; } = new Dictionary<int, int>();
+
+        public long RecordDay { get; set; }
+
+        public void AddDailyRecord(int recordType, int add)
+        {
+            long day = DateMgr.Game.GetDayStartTime();
+            if (this.RecordDay != day)
+            {
+                this.RecordDay = day;
+                this.DailyRecords.Clear();
+            }
+            this.DailyRecords[recordType] = this.DailyRecords.GetValue(recordType) + add;
+        }
     }
 }
