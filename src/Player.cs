@@ -76,5 +76,32 @@ namespace ETModel
         {
             this.Role.GiveBonus(classId, amount, reason);
         }
+
+        public MazeInfo MazeInfo { get; set; } = new MazeInfo();
+
+        [JsonIgnore]
+        public MazeNodeContainer MazeNodeContainer => this.MazeInfo.Nodes;
+
+        /// <summary>
+        /// 已解锁的功能id
+        /// </summary>
+        public HashSet<int> Unlocks { get; set; } = new HashSet<int>();
+
+        public bool IsUnlock(int functionId)
+        {
+            return this.Unlocks.Contains(functionId);
+        }
+
+        /// <summary>
+        /// 加count个新单位（品质不记），id返回最后一个的id
+        /// </summary>
+        public void AddSpecialUnit(ref long id, int unitId, string reason, int type, int count, int quality)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                id = IdGenerater.GenerateId();
+                this.Units.Add(new Unit { Id = id, UnitId = unitId, Type = type });
+            }
+        }
     }
 }

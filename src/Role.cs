@@ -113,5 +113,15 @@ namespace ETModel
             this.unexported.Clear();
             return bonus;
         }
+
+        /// <summary>
+        /// 任务类型 => 完成记录
+        /// </summary>
+        public Dictionary<int, int> TaskRecords { get; set; } = new Dictionary<int, int>();
+
+        public int GetTaskRecord(int questType)
+        {
+            return this.TaskRecords.TryGetValue(questType, out int record) ? record : 0;
+        }
     }
 }

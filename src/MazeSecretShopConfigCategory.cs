@@ -1,0 +1,6 @@
+namespace ETModel
+{
+    public class MazeSecretShopConfigCategory : ConfigCategory<MazeSecretShopConfigCategory, MazeSecretShopConfig>
+    {
+    }
+}

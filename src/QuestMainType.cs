@@ -1,0 +1,7 @@
+namespace ETModel
+{
+    public enum QuestMainType
+    {
+        Assist = 1,
+    }
+}

@@ -1,0 +1,7 @@
+namespace ETModel
+{
+    public class RankRecord
+    {
+        public long Guid { get; set; }
+    }
+}
