@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace ETModel
 {
     /// <summary>
@@ -18,10 +20,13 @@ namespace ETModel
 
         public int Awaken { get; set; }
 
+        [JsonIgnore]
         public int MaxHp => (UnitConfigCategory.Instance.Get(this.UnitId)?.Hp ?? 0) * this.Level;
 
+        [JsonIgnore]
         public int Attack => (UnitConfigCategory.Instance.Get(this.UnitId)?.Attack ?? 0) * this.Level;
 
+        [JsonIgnore]
         public long Power => this.MaxHp + this.Attack;
     }
 }
