@@ -27,7 +27,7 @@ namespace ETHotfix
                 int teamId = u.Value<int>("Team");
                 if (!teams.TryGetValue(teamId, out BattleTeam team))
                 {
-                    teams[teamId] = team = new BattleTeam { Id = teamId };
+                    teams[teamId] = team = new BattleTeam();
                 }
                 team.Units.Add(unit);
                 unit.TeamData = team;

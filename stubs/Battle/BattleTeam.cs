@@ -5,7 +5,6 @@ namespace ETModel
 {
     public class BattleTeam
     {
-        public int Id { get; set; }
         public List<SubUnit> Units { get; } = new List<SubUnit>();
 
         // 活着的护卫，没有时为null
