@@ -11,7 +11,7 @@ public struct Fix64
     public static readonly Fix64 zero = new Fix64(0);
     public static readonly Fix64 one = new Fix64(1L << 32);
     public static readonly Fix64 hundred = new Fix64(100L << 32);
-    public static readonly Fix64 DECIMAL_DOT_1 = new Fix64(429496730);
+    public static readonly Fix64 DECIMAL_DOT_1 = new Fix64(429496729);
 
     public long internal_value { get; }
 

@@ -36,6 +36,7 @@ namespace Tests
             Assert.True((Fix64)2.75f > 2);
             Assert.Equal(-2, (Fix64.New(-3.0f) / 2 + Fix64.New(-0.5f)).int_value);
             Assert.True(7 % (Fix64)3 == 1);
+            Assert.Equal(3, (Fix64.New(0.3f) / Fix64.DECIMAL_DOT_1).int_value);
             long id = 123456789012345;
             Assert.Equal(id, Fix64.New(id).internal_value);
         }
