@@ -19,7 +19,7 @@ namespace Host
             while ((line = Console.ReadLine()) != null)
             {
                 line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#"))
+                if (line.Length == 0)
                 {
                     continue;
                 }
