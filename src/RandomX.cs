@@ -5,7 +5,7 @@ namespace ETModel
 {
     public class RandomX : IDisposable
     {
-        public static RandomX I { get; } = new RandomX(new Random());
+        public static RandomX I { get; } = new RandomX(Random.Shared);
 
         private readonly Random random;
 
