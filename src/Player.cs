@@ -49,7 +49,7 @@ namespace ETModel
 
         public Team GetTeam(TeamType type)
         {
-            return this.Teams.TryGetValue(type, out Team team) ? team : null;
+            return this.Teams.GetValue(type);
         }
 
         public int GetItemNum(int itemId)
@@ -87,7 +87,7 @@ namespace ETModel
 
         public PlayerBattle GetBattle(BattleType type)
         {
-            return this.Battles.TryGetValue(type, out PlayerBattle battle) ? battle : null;
+            return this.Battles.GetValue(type);
         }
 
         // 进行中战斗的种子，没有时为0

@@ -50,7 +50,7 @@ namespace ETModel
 
         public int GetItemNum(int itemId)
         {
-            return this.Items.TryGetValue(itemId, out int num) ? num : 0;
+            return this.Items.GetValue(itemId);
         }
 
         public void CostItem(int itemId, int num, string reason, bool notify = false)
@@ -157,7 +157,7 @@ namespace ETModel
 
         public int GetTaskRecord(int questType)
         {
-            return this.TaskRecords.TryGetValue(questType, out int record) ? record : 0;
+            return this.TaskRecords.GetValue(questType);
         }
     }
 }
