@@ -49,6 +49,8 @@ namespace ETHotfix
             {
                 return null;
             }
+            // 每条命令的回复只带它自己发的奖励
+            player.Role.ExportBonus();
             return handler(player, args).GetResult();
         }
     }

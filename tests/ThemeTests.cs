@@ -119,7 +119,9 @@ namespace Tests
         [Fact]
         public void WelcomeBackFirstRewardPaysOnce()
         {
-            Assert.Equal(100, this.Run("CMD_WELCOMEBACK_FIRST_REWARD").QueryData("bonus").QueryInt("3010"));
+            // 签到不导出奖励，下一条命令的回复里没有它
+            this.Run("CMD_WELCOMEBACK_SIGN_REWARD", "{'id':5004,'day':1}");
+            Assert.Equal("{\"bonus\":{\"3010\":100}}", this.Run("CMD_WELCOMEBACK_FIRST_REWARD").ToString());
             Assert.Equal(0, this.Run("CMD_WELCOMEBACK_FIRST_REWARD").Count);
         }
 
