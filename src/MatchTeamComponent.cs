@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ETModel
 {
     /// <summary>
-    /// 匹配队伍库（内存）：索引 => 队伍
+    /// 匹配队伍库：索引 => 队伍；迷宫用到的随玩家存档保存
     /// </summary>
     public class MatchTeamComponent
     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 
@@ -117,6 +118,26 @@ namespace ETModel
 
         [JsonIgnore]
         public MazeNodeContainer MazeNodeContainer => this.MazeInfo.Nodes;
+
+        /// <summary>
+        /// 迷宫指向的匹配队伍，随存档保存，读档时放回MatchTeamComponent
+        /// </summary>
+        public MatchTeamEntity[] MatchTeams
+        {
+            get
+            {
+                Dictionary<string, MatchTeamEntity> entities = SingleComponent<MatchTeamComponent>.Instance.Entities;
+                return this.MazeNodeContainer.Values.Select(node => node.TeamIndex).Append(this.MazeInfo.BaseTeamIndex)
+                    .Where(index => index != null && entities.ContainsKey(index)).Select(index => entities[index]).ToArray();
+            }
+            set
+            {
+                foreach (MatchTeamEntity entity in value)
+                {
+                    SingleComponent<MatchTeamComponent>.Instance.Entities[entity.Index] = entity;
+                }
+            }
+        }
 
         /// <summary>
         /// 已解锁的功能id

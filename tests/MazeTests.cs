@@ -161,12 +161,19 @@ namespace Tests
             Assert.Equal(22200, real.QueryLong("power"));
             Assert.False(real.Contains("IsRobot"));
 
+            // 下次启动读档：匹配队伍随存档回来
+            string save = player.Save();
+            SingleComponent<MatchTeamComponent>.Instance.Entities.Clear();
+            player = Player.Load(save);
+            Assert.Equal(real.ToString(), TestPlayer.Run(player, "9501", "{\"id\":\"15\"}").QueryData("team").ToString());
+
             CommonConfig.MazeBattlePlayerProb[0] = 0;
             MazeNodeEns node = player.MazeNodeContainer.GetNode(4);
             node.NodeType = (int)EnumMazePointType.Battle;
             node.BattleLevel = 1;
             DData robot = TestPlayer.Run(player, "9501", "{\"id\":\"4\"}").QueryData("team");
             Assert.True(robot.QueryBoolean("IsRobot"));
+            Assert.Equal(4, robot.QueryData("units").Count);
             string index = robot.QueryString("index");
             Assert.Equal(index, node.TeamIndex);
 
