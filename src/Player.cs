@@ -102,15 +102,21 @@ namespace ETModel
             return this.GetBattle(type)?.Db;
         }
 
+        // 刚结束的战斗，下一场同类战斗开始前仍可取它的阵容校验；不存档
+        private readonly Dictionary<BattleType, PlayerBattle> endedBattles = new Dictionary<BattleType, PlayerBattle>();
+
         public void RemoveBattle(BattleType type)
         {
-            this.Battles.Remove(type);
+            if (this.Battles.Remove(type, out PlayerBattle battle))
+            {
+                this.endedBattles[type] = battle;
+            }
         }
 
         // 要回传校验的出战阵容，没有时为null
         public Team GetBattleTeam(BattleType type)
         {
-            PlayerBattle battle = this.GetBattle(type);
+            PlayerBattle battle = this.GetBattle(type) ?? this.endedBattles.GetValue(type);
             return battle != null && battle.KeepTeam ? this.GetTeam(battle.Team) : null;
         }
 

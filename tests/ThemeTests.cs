@@ -65,8 +65,11 @@ namespace Tests
 
             // 客户端打完上报：按种子复算
             this.Run("CMD_VOIDCLASH_START_BATTLE", "{'id':5002,'index':1}");
-            int s = this.Run("CMD_VOIDCLASH_BATTLE_OVER", "{'id':5002,'index':1}").QueryInt("s");
-            Assert.Equal(theme.NewScore1, s);
+            DData over2 = this.Run("CMD_VOIDCLASH_BATTLE_OVER", "{'id':5002,'index':1}");
+            Assert.Equal(theme.NewScore1, over2.QueryInt("s"));
+            // 回传开战时的阵容供校验
+            Assert.Same(this.player.GetTeam(TeamType.VoidClashBoss_Chisel), over2.Query<Team>("team"));
+            Assert.Equal(BattleMgr.FVersion, over2.QueryInt("sver"));
             Assert.Equal(2, Player.Load(this.player.Save()).Role.GetTheme<VoidClashBattle>(5002).JoinTimes);
             Assert.Equal("Battle_NotMatch", this.Err("CMD_VOIDCLASH_BATTLE_OVER", "{'id':5002,'index':1}"));
             Assert.Equal("Activity_Over", this.Err("CMD_VOIDCLASH_START_BATTLE", "{'id':5009,'index':1}"));
