@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ETModel
 {
-    // 美食大冒险：4面骰子不放回地掷（4面都掷过后重置），在棋盘上前进；走完一圈升一层
+    // 美食大冒险：4面骰子不放回地掷（剩下的面都掷过或都走不下时重置），在棋盘上前进；走完一圈升一层
     public class YummyDraw : Theme
     {
         public int Level { get; set; } = 1;
@@ -24,9 +24,18 @@ namespace ETModel
             _ = value ? this.Diced.Add(face) : this.Diced.Remove(face);
         }
 
+        // 没掷过的面都掷过了，或都会走出棋盘
         public bool IsAllDiced()
         {
-            return this.Diced.Count >= 4;
+            int cellCount = YummyDrawPropConfigCategory.Instance.GetConfigs(this.ID).Count;
+            for (int face = 1; face <= 4; face++)
+            {
+                if (!this.IsDiced(face) && this.ProgValue2 + face <= cellCount)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public void ResetDiced()

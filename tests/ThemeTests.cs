@@ -165,7 +165,18 @@ namespace Tests
             Assert.Equal(0, theme.ProgValue2);
             Assert.Equal(1, this.player.GetItemNum(3053));
 
-            Assert.Equal("Activity_Over", this.Err("CMD_YUMMY_DRAW", "{'id':5008,'times':1}"));
+            // 连掷40次：剩下的面都走不下时骰子重置，不会掷出0点，棋盘一圈圈走下去
+            this.player.Role.Items[3002] = 40;
+            int laps = 0;
+            for (int i = 0; i < 40; i++)
+            {
+                int before = theme.ProgValue2;
+                Assert.NotEqual(0, this.Run("CMD_YUMMY_DRAW", "{'id':5006,'times':1}").Query<List<int>>("d")[0]);
+                laps += theme.ProgValue2 < before ? 1 : 0;
+            }
+            Assert.True(laps >= 4);
+
+            Assert.Equal("Activity_Over", this.Err("CMD_YUMMY_DRAW", "{'id':5008,'times':3}"));
             this.player.Role.Items[3002] = 0;
             Assert.Equal("NotEnough_Item", this.Err("CMD_YUMMY_DRAW", "{'id':5006,'times':1}"));
         }
