@@ -11,7 +11,9 @@ public struct Fix64
     public static readonly Fix64 zero = new Fix64(0);
     public static readonly Fix64 one = new Fix64(1L << 32);
     public static readonly Fix64 hundred = new Fix64(100L << 32);
+    // 0.1和0.05向下取整，整10%、整5%的值除以它们得整数
     public static readonly Fix64 DECIMAL_DOT_1 = new Fix64(429496729);
+    public static readonly Fix64 DECIMAL_DOT_05 = new Fix64(214748364);
 
     public long internal_value { get; }
 

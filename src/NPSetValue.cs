@@ -191,7 +191,7 @@ namespace ETHotfix
                         break;
                     //5%暴击
                     case "Crit5":
-                        int crit5 = (erTree.SubUnit.UnitData.Crit / 0.05f).int_value;
+                        int crit5 = (erTree.SubUnit.UnitData.Crit / Fix64.DECIMAL_DOT_05).int_value;
                         finalValue = finalValue / 100 * crit5;
                         break;
                     //攻击力

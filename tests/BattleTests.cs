@@ -70,6 +70,16 @@ namespace Tests
             common.Skill.SkillCount = 2;
             Assert.Equal("3,4|3,4,5|1||8", string.Join("|", Targets(common.Run()), Targets(Scene("Common").Run()), Targets(Scene().Run()), Targets(Scene("None").Run()),
                 Targets(Scene("DieUnit", ",'IsEnemy':0,'Other':{'SelectDieTarget':1}").Run())));
+            // 单体技能：近处死掉的敌人3不选，除非SelectDieTarget
+            string single = "";
+            foreach (string config in new[] { "", ",'Other':{'SelectDieTarget':1}" })
+            {
+                BattleScene scene = Scene("Common", config);
+                scene.Skill.IsSingleSkill = true;
+                scene.Field.GetUnit(3).UnitData.Hp = 0;
+                single += Targets(scene.Run());
+            }
+            Assert.Equal("43", single);
             BattleScene protect = Scene("Protect");
             Assert.Equal("7", Targets(protect.Run()));
             Assert.Equal(7, protect.Skill.Unit.UnitData.Ability.GetAbility(AbilityTag.ProtectedObjectID).Value.internal_value);
@@ -145,7 +155,7 @@ namespace Tests
         {
             string nodes = Nodes("NPSetValue", "'Key':'CauseSkillDamage','IntValue':40", "'Key':'OverCure','FloatValue':30", "'Key':'ReduceValue','FloatValue':12",
                 "'Key':'IsCrit','BoolValue':1", "'Key':'TreeValue','IntValue':2,'ValueType':'MultiTargetsNum','IsAdd':1",
-                "'Key':'ExtDamage','FloatValue':50,'ValueType':'Attack'", "'Key':'FixDamageValue','FloatValue':3,'FloatLimitValue':2")
+                "'Key':'ExtDamage','FloatValue':50,'ValueType':'Attack'", "'Key':'FixDamageValue','FloatValue':3,'FloatLimitValue':2", "'Key':'ExtBuffValue','FloatValue':100,'ValueType':'Crit5'")
                 + "," + Nodes("NPRecordValue", Array.ConvertAll(("Dmg=1,'IsAll':1|Shield=2|Main=3|Val=4,'Value':2.5,'Percent':50|Cure=5|RecordBuffId=6|Stack=7,'IntValue':501|"
                 + "Rage=8,'StrValue':'Rage'|CritRate=8,'StrValue':'CritRate','IntValue':1|Reduce=9|RecordShootPos=10|Hp=99001").Split('|'), v => "'Type':'" + v.Replace("=", "','ValueType':")))
                 + "," + Nodes("NPSetInSkill", "'IsSet':1", "'IsSet':0") + "," + Nodes("NPRecordUnit", "'IsRecord':1", "'IsNum':1") + "," + Nodes("NPUnitCustom", "'IsCustom':0");
@@ -156,8 +166,8 @@ namespace Tests
             unit.BattleData.Groups[key].Set("CritRate", 0.25);
             unit.RefreshCustomeAI(true);
             DData report = scene.Run();
-            Assert.Equal("200,60,40,1.25,30,324,3,7,25,12,500,(2, 1, 0),True,6,75,2", Q(report.QueryData("Tree"),
-                "Dmg,Shield,Main,Val,Cure,RecordBuffId,Stack,Rage,CritRate,Reduce,Hp,RecordShootPos,IsCrit,TreeValue,ExtDamage,FixDamageValue"));
+            Assert.Equal("200,60,40,1.25,30,324,3,7,25,12,500,(2, 1, 0),True,6,75,2,7", Q(report.QueryData("Tree"),
+                "Dmg,Shield,Main,Val,Cure,RecordBuffId,Stack,Rage,CritRate,Reduce,Hp,RecordShootPos,IsCrit,TreeValue,ExtDamage,FixDamageValue,ExtBuffValue"));
             Assert.Equal("False,0,True,1,0,False", Q(Release(report), "InSkill,AtkTime,U_3,R_4") + "," + scene.Skill.SkillComponent.InSkillCount + "," + unit.IsCustomAI);
         }
 

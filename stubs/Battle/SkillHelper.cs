@@ -8,7 +8,7 @@ namespace ETHotfix
     {
         public bool CheckUnitDisable(SkillData data, SubUnit unit, bool isInArea)
         {
-            return unit == null || unit.CantSelect > 0 || !data.CheckCamp(unit.TeamData);
+            return unit == null || unit.CantSelect > 0 || !data.CheckCamp(unit.TeamData) || unit.IsDie && !data.Other.QueryBoolean("SelectDieTarget", false);
         }
 
         // 从pos推开range
