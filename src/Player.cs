@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
+using ETHotfix;
 using Newtonsoft.Json;
 
 namespace ETModel
@@ -132,9 +133,9 @@ namespace ETModel
         {
             get
             {
-                Dictionary<string, MatchTeamEntity> entities = SingleComponent<MatchTeamComponent>.Instance.Entities;
+                MatchTeamComponent component = SingleComponent<MatchTeamComponent>.Instance;
                 return this.MazeNodeContainer.Values.Select(node => node.TeamIndex).Append(this.MazeInfo.BaseTeamIndex)
-                    .Where(index => index != null && entities.ContainsKey(index)).Select(index => entities[index]).ToArray();
+                    .Select(index => component.Get(index)).Where(entity => entity != null).ToArray();
             }
             set
             {
