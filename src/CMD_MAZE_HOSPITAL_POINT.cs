@@ -29,7 +29,6 @@ namespace ETHotfix
             }
             var type = args.QueryInt("s");
             var response = new DData();
-            node.NodeState = (int)EnumMazeState.Auditing;
             var playerData = player.MazeInfo.PlayerData;
             switch ((EnumMazeBuildStatus)type)
             {
@@ -127,6 +126,7 @@ namespace ETHotfix
                     player.MazeInfo.SetBoolean("p28", true);
                     break;
             }
+            node.NodeState = (int)EnumMazeState.Auditing;
             player.MazeInfo.PlayerData = playerData;
             HA.LogMaze(player.Role, 5, 0, index, (int)EnumMazePointType.Hospital, 0, 0, player.MazeInfo.InStorey, 0, 0, 0);
             return response;

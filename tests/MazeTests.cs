@@ -107,6 +107,7 @@ namespace Tests
             TestPlayer.Run(player, "9505", "{\"id\":\"3\",\"s\":3}");
             node.NodeState = (int)EnumMazeState.Pass;
             Assert.Equal("Data_Error", Err(player, "9505", "{\"id\":\"3\",\"s\":3}"));
+            Assert.Equal((int)EnumMazeState.Pass, node.NodeState);
         }
 
         [Fact]
