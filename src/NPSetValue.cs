@@ -138,11 +138,11 @@ namespace ETHotfix
             }
 
             //直接设置为true
-            if (IsBool)
+            if (IsBool && (!IsCustom || BoolValue))
             {
                 data.SetBoolean(key, BoolValue);
             }
-            else if (IsInt)
+            else if (IsInt && (!IsCustom || IntValue != 0))
             {
                 int value = IntValue;
                 if (extKeyValue > 0)

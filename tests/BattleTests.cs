@@ -155,7 +155,8 @@ namespace Tests
         {
             string nodes = Nodes("NPSetValue", "'Key':'CauseSkillDamage','IntValue':40", "'Key':'OverCure','FloatValue':30", "'Key':'ReduceValue','FloatValue':12",
                 "'Key':'IsCrit','BoolValue':1", "'Key':'TreeValue','IntValue':2,'ValueType':'MultiTargetsNum','IsAdd':1",
-                "'Key':'ExtDamage','FloatValue':50,'ValueType':'Attack'", "'Key':'FixDamageValue','FloatValue':3,'FloatLimitValue':2", "'Key':'ExtBuffValue','FloatValue':100,'ValueType':'Crit5'")
+                "'Key':'ExtDamage','FloatValue':50,'ValueType':'Attack'", "'Key':'FixDamageValue','FloatValue':3,'FloatLimitValue':2", "'Key':'ExtBuffValue','FloatValue':100,'ValueType':'Crit5'",
+                "'CustomKey':'Hits','IntValue':2,'IsAdd':1", "'CustomKey':'Rate','FloatValue':1.5,'FloatLimitValue':1")
                 + "," + Nodes("NPRecordValue", Array.ConvertAll(("Dmg=1,'IsAll':1|Shield=2|Main=3|Val=4,'Value':2.5,'Percent':50|Cure=5|RecordBuffId=6|Stack=7,'IntValue':501|"
                 + "Rage=8,'StrValue':'Rage'|CritRate=8,'StrValue':'CritRate','IntValue':1|Reduce=9|RecordShootPos=10|Hp=99001").Split('|'), v => "'Type':'" + v.Replace("=", "','ValueType':")))
                 + "," + Nodes("NPSetInSkill", "'IsSet':1", "'IsSet':0") + "," + Nodes("NPRecordUnit", "'IsRecord':1", "'IsNum':1") + "," + Nodes("NPUnitCustom", "'IsCustom':0");
@@ -166,8 +167,8 @@ namespace Tests
             unit.BattleData.Groups[key].Set("CritRate", 0.25);
             unit.RefreshCustomeAI(true);
             DData report = scene.Run();
-            Assert.Equal("200,60,40,1.25,30,324,3,7,25,12,500,(2, 1, 0),True,6,75,2,7", Q(report.QueryData("Tree"),
-                "Dmg,Shield,Main,Val,Cure,RecordBuffId,Stack,Rage,CritRate,Reduce,Hp,RecordShootPos,IsCrit,TreeValue,ExtDamage,FixDamageValue,ExtBuffValue"));
+            Assert.Equal("200,60,40,1.25,30,324,3,7,25,12,500,(2, 1, 0),True,6,75,2,7,2,1", Q(report.QueryData("Tree"),
+                "Dmg,Shield,Main,Val,Cure,RecordBuffId,Stack,Rage,CritRate,Reduce,Hp,RecordShootPos,IsCrit,TreeValue,ExtDamage,FixDamageValue,ExtBuffValue,Hits,Rate"));
             Assert.Equal("False,0,True,1,0,False", Q(Release(report), "InSkill,AtkTime,U_3,R_4") + "," + scene.Skill.SkillComponent.InSkillCount + "," + unit.IsCustomAI);
         }
 
