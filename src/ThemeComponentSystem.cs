@@ -691,8 +691,6 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(errInfo);
             }
             
-            role.CostItem(diceItem, times, config.Name, true);
-
             int gLevel = theme.Level;
             int pointIndex = theme.ProgValue2;
 
@@ -763,6 +761,7 @@ namespace ETHotfix
                 role.AddDailyRecord((int)RecordType.ActivityDici, 1);
             }
 
+            role.CostItem(diceItem, dds1.Count, config.Name, true);
             TryInsertRank(self, role, theme, theme.ProgValue);
             dds.Set("d", dds1);
             dds.Set("rewards", role.ExportBonus());

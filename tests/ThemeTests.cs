@@ -176,6 +176,16 @@ namespace Tests
             }
             Assert.True(laps >= 4);
 
+            // 连掷在终点停下时只扣掷出的骰子
+            for (int i = 0; i < 20; i++)
+            {
+                theme.ProgValue = theme.ProgValue2 = 4;
+                theme.ResetDiced();
+                this.player.Role.Items[3002] = 3;
+                int thrown = this.Run("CMD_YUMMY_DRAW", "{'id':5006,'times':3}").Query<List<int>>("d").Count;
+                Assert.Equal(3 - thrown, this.player.GetItemNum(3002));
+            }
+
             Assert.Equal("Activity_Over", this.Err("CMD_YUMMY_DRAW", "{'id':5008,'times':3}"));
             this.player.Role.Items[3002] = 0;
             Assert.Equal("NotEnough_Item", this.Err("CMD_YUMMY_DRAW", "{'id':5006,'times':1}"));
