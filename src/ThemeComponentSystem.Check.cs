@@ -54,7 +54,7 @@ namespace ETHotfix
             {
                 return PublicError.Data_Error;
             }
-            if (!role.CheckDiamond(num * 50))
+            if (num > int.MaxValue / 50 || !role.CheckDiamond(num * 50))
             {
                 return MessageCode.NotEnough_Diamond;
             }

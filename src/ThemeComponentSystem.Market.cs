@@ -62,7 +62,7 @@ namespace ETHotfix
             }
             for (int i = 0; i < exchange.CostItems.Length; i++)
             {
-                if (role.GetItemNum(exchange.CostItems[i]) < exchange.CostNums[i] * num)
+                if (role.GetItemNum(exchange.CostItems[i]) < (long)exchange.CostNums[i] * num)
                 {
                     return ResponseUtil.CommonError(MessageCode.NotEnough_Item);
                 }
@@ -99,12 +99,12 @@ namespace ETHotfix
             }
             var config = theme.GetConfig();
             var market = MarketConfigCategory.Instance.Get(id);
-            int cost = (star ? market.StarCost : 1) * times;
+            long cost = (star ? market.StarCost : 1) * (long)times;
             if (role.GetItemNum(config.GetItem()) < cost)
             {
                 return ResponseUtil.CommonError(MessageCode.NotEnough_Item);
             }
-            role.CostItem(config.GetItem(), cost, config.Name, true);
+            role.CostItem(config.GetItem(), (int)cost, config.Name, true);
 
             int[] items = star ? market.StarItems : market.Items;
             int[] nums = star ? market.StarNums : market.Nums;

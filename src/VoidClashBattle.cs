@@ -95,7 +95,7 @@ namespace ETModel
             }
             for (int i = 0; i < config.CostItems.Length; i++)
             {
-                if (role.GetItemNum(config.CostItems[i]) < config.CostNums[i] * num)
+                if (role.GetItemNum(config.CostItems[i]) < (long)config.CostNums[i] * num)
                 {
                     return MessageCode.NotEnough_Item;
                 }

@@ -57,6 +57,7 @@ namespace Tests
             Assert.Equal("Data_Error", Err(player, "1903", "{\"id\":601,\"no\":9,\"num\":1}"));
             Assert.Equal("NotEnough_Item", Err(player, "1901", "{\"id\":601,\"times\":13}"));
             Assert.Equal("NotEnough_Item", Err(player, "1904", "{\"id\":601,\"times\":3}"));
+            Assert.Equal("NotEnough_Item", Err(player, "1904", "{\"id\":601,\"times\":500000000}"));
             Assert.Equal("NotEnough_Item", Err(player, "1902", "{\"id\":601,\"num\":4}"));
             Assert.Equal("Activity_Shopout", Err(player, "1903", "{\"id\":601,\"no\":1,\"num\":4}"));
             Assert.Equal(12, player.GetItemNum(3601));

@@ -45,6 +45,7 @@ namespace Tests
         public void ValentineBuyTimesCostsFiftyDiamondsEach()
         {
             Assert.Equal("NotEnough_Diamond", this.Err("CMD_VALENTINE_QUESTION_BUY_TIMES", "{'id':5001,'num':11}"));
+            Assert.Equal("NotEnough_Diamond", this.Err("CMD_VALENTINE_QUESTION_BUY_TIMES", "{'id':5001,'num':42949673}"));
             Assert.Null(this.Err("CMD_VALENTINE_QUESTION_BUY_TIMES", "{'id':5001,'num':2}"));
             Assert.Equal(400, this.player.Role.Diamond);
             Assert.Equal(2, this.Theme<ValentineQuestion>(5001).BuyTimes);
@@ -101,6 +102,7 @@ namespace Tests
             Assert.Equal(2, this.player.GetItemNum(3005));
             Assert.Equal("Activity_Shopout", this.Err("CMD_VOIDCLASH_SHOP", "{'id':5002,'no':2,'num':1}"));
             Assert.Equal("NotEnough_Item", this.Err("CMD_VOIDCLASH_SHOP", "{'id':5002,'no':1,'num':7}"));
+            Assert.Equal("NotEnough_Item", this.Err("CMD_VOIDCLASH_SHOP", "{'id':5002,'no':1,'num':429496730}"));
             Assert.Equal("Unlock_Function", this.Err("CMD_VOIDCLASH_SHOP", "{'id':5009,'no':3,'num':1}"));
             Api.Rank.Insert(1997, 5009, this.player.Guid, 1577836800, 10);
             Assert.Null(this.Err("CMD_VOIDCLASH_SHOP", "{'id':5009,'no':3,'num':1}"));
