@@ -65,6 +65,8 @@ namespace ETModel
                     return fix.int_value;
                 case bool b:
                     return b ? 1 : 0;
+                case double number:
+                    return (long)number;
                 case string s:
                     return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out long l) ? l
                             : double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (long)d : defaultValue;

@@ -15,7 +15,8 @@ namespace ETModel
 
         public long GetDayStartTime()
         {
-            return this.Now - this.Now % DayTime;
+            int now = this.Now;
+            return now - now % DayTime;
         }
     }
 }

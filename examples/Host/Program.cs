@@ -28,7 +28,7 @@ namespace Host
                 {
                     DData request = parts.Length > 1 ? JsonConvert.DeserializeObject<DData>(parts[1]) : new DData();
                     DData response = RoleCommandDispatcher.Handle(player, parts[0], request);
-                    Console.WriteLine(response == null ? $"{{\"error\":\"unknown command {parts[0]}\"}}" : JsonConvert.SerializeObject(response));
+                    Console.WriteLine(JsonConvert.SerializeObject(response ?? new DData("error", $"unknown command {parts[0]}")));
                 }
                 catch (Exception e)
                 {
