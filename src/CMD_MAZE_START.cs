@@ -17,7 +17,7 @@ namespace ETHotfix
             }
             var serverDay = DateMgr.Game.GetDayStartTime();
             //如果在2天内 则不刷新
-            if (serverDay < player.MazeInfo.RefreshTime + (2 * 60 * 60 * 24))
+            if (serverDay < player.MazeInfo.RefreshTime + 2 * DateMgr.DayTime)
             {
                 return ResponseUtil.Success;
             }

@@ -30,7 +30,7 @@ namespace ETHotfix
         {
             get
             {
-                return State >= 13;
+                return State >= (int)BattleUnitState.InRelive;
             }
         }
 
@@ -38,7 +38,7 @@ namespace ETHotfix
         {
             get
             {
-                return State == 10;
+                return State == (int)BattleUnitState.SkillEffectTimes;
             }
         }
 
@@ -49,7 +49,7 @@ namespace ETHotfix
         //初始化
         protected override void OnInit()
         {
-            IsSelfTarget = IsSelf || State == 10;
+            IsSelfTarget = IsSelf || State == (int)BattleUnitState.SkillEffectTimes;
         }
 
         //释放

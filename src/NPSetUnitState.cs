@@ -48,13 +48,13 @@ namespace ETHotfix
             {
                 switch (State)
                 {
-                    case 2:
+                    case (int)UnitState.Move:
                         animKey = "Motion_Move";
                         break;
-                    case 3:
+                    case (int)UnitState.Attack:
                         animKey = "Motion_Attack";
                         break;
-                    case 4:
+                    case (int)UnitState.Skill:
                         animKey = "Motion_Skill";
                         break;
                 }

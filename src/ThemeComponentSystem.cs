@@ -292,7 +292,7 @@ namespace ETHotfix
             int alreadyBuyTime = 0;
             if (config.QueryInt("BuyLimet") == 1 && VoidClashBattleState.IsOver(handler.Stage))
             {
-                alreadyBuyTime = await Api.Rank.QueryIndexAsync(1997, theme.ID, role.Guid, theme.StartTime);
+                alreadyBuyTime = await Api.Rank.QueryIndexAsync(RankType_Theme, theme.ID, role.Guid, theme.StartTime);
             }
 
             theme = role.GetTheme<VoidClashBattle>(id);
