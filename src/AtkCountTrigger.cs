@@ -15,7 +15,7 @@ namespace ETHotfix
             }
             else
             {
-                return (Fix64)(-atkCount) == data.Config.TriggerValue;
+                return -atkCount == data.Config.TriggerValue;
             }
         }
     }

@@ -184,7 +184,7 @@ namespace ETHotfix
                 {
                     Fix64 extValue = featureTarget.BattleData?.QueryFix64(FeatureKey) ?? Fix64.zero;
                     //转化比例
-                    extValue = FeatureTimes > 0 ? (Fix64)Fix64.Floor(extValue / FeatureTimes).int_value : extValue;
+                    extValue = FeatureTimes > 0 ? Fix64.Floor(extValue / FeatureTimes).int_value : extValue;
                     //属性比例
                     if (extValue > 0 && FeaturePercent > 0)
                     {
@@ -225,7 +225,7 @@ namespace ETHotfix
 
                     //自定义值
                     case (int)RecordValueType.Value:
-                        realValue = (Fix64)Value;
+                        realValue = Value;
                         break;
 
                     //治疗值

@@ -127,7 +127,7 @@ namespace ETHotfix
 
                 Fix64 extValue = erTree.SubUnit.BattleData?.QueryFix64(FeatureKey) ?? Fix64.zero;
                 //转化比例
-                extValue = FeatureTimes > 0 ? (Fix64)Fix64.Floor(extValue / FeatureTimes).int_value : extValue;
+                extValue = FeatureTimes > 0 ? Fix64.Floor(extValue / FeatureTimes).int_value : extValue;
                 //属性比例
                 if (FeaturePercent > 0)
                 {
@@ -167,7 +167,7 @@ namespace ETHotfix
             }
             else if (IsFloat)
             {
-                Fix64 finalValue = (Fix64)FloatValue;
+                Fix64 finalValue = FloatValue;
                 switch (ValueType)
                 {
                     //目标数目
@@ -218,7 +218,7 @@ namespace ETHotfix
 
                 if (FloatLimitValue > 0 && addValue > FloatLimitValue)
                 {
-                    addValue = (Fix64)FloatLimitValue;
+                    addValue = FloatLimitValue;
                 }
                 data.SetFix64(key, addValue);
             }

@@ -80,7 +80,7 @@ namespace ETModel
             // [0, range) / divisor
             public Fix64 Next(Fix64 divisor, int range)
             {
-                return (Fix64)this.random.Next(range) / divisor;
+                return this.random.Next(range) / divisor;
             }
         }
 
