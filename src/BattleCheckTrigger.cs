@@ -302,8 +302,7 @@ namespace ETHotfix
                 return 0;
             if (m_SubTypeRecords == null)
                 m_SubTypeRecords = new Dictionary<long, Fix64>();
-            Fix64 accHp;
-            accHp = m_SubTypeRecords.TryGetValue(unit.Id, out var existed) ? existed : Fix64.zero;
+            Fix64 accHp = m_SubTypeRecords.TryGetValue(unit.Id, out var existed) ? existed : Fix64.zero;
             accHp += changeHp;
             Fix64 hpMilestone = unit.MaxHp * m_SubTypeValue / Fix64.hundred;
             if (hpMilestone <= Fix64.zero)

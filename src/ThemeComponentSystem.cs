@@ -403,8 +403,7 @@ namespace ETHotfix
                 return ResponseUtil.CommonError(ActivityError.Activity_Over);
             }
 
-            var response = await Api.Zone.SendZone(theme.StartTime, (ushort)MsgId_ActivityServer.VOIDCLASH_LOOK_SCORE, new DData("guid", role.Guid, "id", id));
-            return response;
+            return await Api.Zone.SendZone(theme.StartTime, (ushort)MsgId_ActivityServer.VOIDCLASH_LOOK_SCORE, new DData("guid", role.Guid, "id", id));
         }
 
         public static async ETTask<DData> CMD_VOIDCLASH_LOOK_RESET(this ThemeComponent self, Role role, DData args)
@@ -592,9 +591,8 @@ namespace ETHotfix
                         role.GiveBonus(config.GetBonusInfos(), "回归活动");
                         wbTheme.SetBonused(config.Id, true);
 
-                        DData sync1 = role.ExportBonus();
                         DData sync = new DData();
-                        sync.Set("bonus", sync1);
+                        sync.Set("bonus", role.ExportBonus());
                         
                         return sync;
                     }
