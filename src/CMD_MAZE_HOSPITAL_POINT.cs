@@ -41,8 +41,8 @@ namespace ETHotfix
                     {
                         if (item.Key == "ShapeSkillRecord")
                             continue;
-                        var vnp = (item.Value as DData).QueryFix64("HpP");
-                        if (vnp <= 0)
+                        var hpP = (item.Value as DData).QueryFix64("HpP");
+                        if (hpP <= 0)
 						{
                             dieList.Add(item.Key);
                         }else if(restoreData == null)
@@ -50,7 +50,7 @@ namespace ETHotfix
                             restoreData = item.Value as DData;
                             key = item.Key;
 						}
-                        else if(vnp < restoreData.QueryFix64("HpP")){
+                        else if(hpP < restoreData.QueryFix64("HpP")){
                             restoreData = item.Value as DData;
                             key = item.Key;
                         }
@@ -101,16 +101,16 @@ namespace ETHotfix
                     {
                         if (item.Key == "ShapeSkillRecord")
                             continue;
-                        var vnp = (item.Value as DData).QueryFix64("HpP");
-                        if (vnp > 0)
+                        var hpP = (item.Value as DData).QueryFix64("HpP");
+                        if (hpP > 0)
                         {
-                            vnp = vnp + 0.3f;
-                            if(vnp > 1)
+                            hpP = hpP + 0.3f;
+                            if(hpP > 1)
                             {
-                                vnp = 1;
+                                hpP = 1;
                             }
-                            (item.Value as DData).SetInt("Hp", ((item.Value as DData).QueryInt("MaxHp") * vnp).int_value);
-                            (item.Value as DData).SetFix64("HpP", vnp);
+                            (item.Value as DData).SetInt("Hp", ((item.Value as DData).QueryInt("MaxHp") * hpP).int_value);
+                            (item.Value as DData).SetFix64("HpP", hpP);
                         }
                     }
                     break;

@@ -22,7 +22,7 @@ namespace ETHotfix
             }
             var playerData = player.MazeInfo.PlayerData;
             var die = new List<string>();
-            var rive = new List<string>();
+            var alive = new List<string>();
             foreach (var item in playerData)
             {
                 if (item.Key == "ShapeSkillRecord")
@@ -33,7 +33,7 @@ namespace ETHotfix
                 }
                 else
                 {
-                    rive.Add(item.Key);
+                    alive.Add(item.Key);
                 }
             }
             player.CostItem(1298, 1, "迷宫");
@@ -61,7 +61,7 @@ namespace ETHotfix
                     }
                 }
             }
-            foreach (var item in rive)
+            foreach (var item in alive)
             {
                 var data = playerData.QueryData(item);
                 if (data != null)

@@ -619,9 +619,9 @@ namespace ETHotfix
                     return ResponseUtil.CommonError(PublicError.Data_Error);
                 }
 
-                var itmes = config.GetBonusInfos();
+                var items = config.GetBonusInfos();
                 theme.SetBonused(config.Id, true);
-                role.GiveBonus(itmes, "回归活动");
+                role.GiveBonus(items, "回归活动");
 
                 return ResponseUtil.Success;
             }
@@ -695,7 +695,7 @@ namespace ETHotfix
             var gConfig = YummyDrawLevelConfigCategory.Instance.GetConfig(config.Id, gLevel);
 
             DData dds = new DData();
-            List<int> dds1 = new List<int>();
+            List<int> faces = new List<int>();
             var weight = new int[4];
             for (int i = 0; i < times; i++)
             {
@@ -744,12 +744,12 @@ namespace ETHotfix
                     int maxGLevel = YummyDrawLevelConfigCategory.Instance.GetGroupCount(config.Id);
                     theme.Level = Math.Min(maxGLevel, gLevel);
                     gConfig = YummyDrawLevelConfigCategory.Instance.GetConfig(config.Id, gLevel);
-                    theme.ReseTileBonused(configs.Count);
+                    theme.ResetTileBonused(configs.Count);
                     times = 0;
                 }
 
                 theme.ProgValue2 = pointIndex;
-                dds1.Add(index);
+                faces.Add(index);
                 theme.SetDiced(index, true);
                 if(theme.IsAllDiced())
                 {
@@ -759,9 +759,9 @@ namespace ETHotfix
                 role.AddDailyRecord((int)RecordType.ActivityDici, 1);
             }
 
-            role.CostItem(diceItem, dds1.Count, config.Name, true);
+            role.CostItem(diceItem, faces.Count, config.Name, true);
             TryInsertRank(self, role, theme, theme.ProgValue);
-            dds.Set("d", dds1);
+            dds.Set("d", faces);
             dds.Set("rewards", role.ExportBonus());
 
             return dds;

@@ -48,7 +48,7 @@ namespace ETModel
             _ = value ? this.TileBonused.Add(cellNo) : this.TileBonused.Remove(cellNo);
         }
 
-        public void ReseTileBonused(int cellCount)
+        public void ResetTileBonused(int cellCount)
         {
             for (int no = 1; no <= cellCount; no++)
             {
